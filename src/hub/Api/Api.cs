@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Data.SqlTypes;
 using selbevia.hub.Api.Implementation;
 using selbevia.hub.Lib.Dto;
@@ -6,9 +7,9 @@ namespace selbevia.hub.Api
 {
     public class Api
     {
-        public const string SERVER_URL = "https://portal.example/";
-        public const string API_URL = SERVER_URL + "api/rest/";
-        public const string API_NEWS_URL = API_URL;
+        public static readonly string SERVER_URL = ConfigurationManager.AppSettings["ServerUrl"];
+        public static readonly string API_URL = SERVER_URL + "api/rest/";
+        public static readonly string API_NEWS_URL = API_URL;
 
         /// <summary>
         /// The ForceServer calls in this class only set a flag. The ServerRequestJson code shown

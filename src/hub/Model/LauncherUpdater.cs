@@ -1,6 +1,5 @@
 using selbevia.hub.Api;
 using selbevia.hub.Api.Implementation;
-using selbevia.hub.Helper;
 using selbevia.hub.Lib;
 using selbevia.hub.Lib.Dto;
 using selbevia.hub.Lib.Extentions;

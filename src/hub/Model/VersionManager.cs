@@ -148,7 +148,7 @@ namespace selbevia.hub.Model
 
                 // Donwloading stays true while this field is set, which makes Play refuse to start
                 // the program.
-                currentDownloader = new DownloaderVersion()
+                currentDownloader = (DownloaderVersion)new DownloaderVersion()
                                         .InstalledVersion(CurrentVersion)
                                         .VersionDto(LatestVersion)
                                         .OnProgress(progress)

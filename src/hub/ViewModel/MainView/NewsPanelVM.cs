@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
 using selbevia.hub.Api;
 using selbevia.hub.Api.Implementation;
-using selbevia.hub.Helper.Images;
 using selbevia.hub.Lib;
 using selbevia.hub.Lib.Dto;
 using selbevia.hub.Lib.Extentions;

@@ -78,8 +78,8 @@ namespace selbevia.hub.ViewModel.ModalVM
                 // warning modal.
                 ChooseException();
                 // The phone text is digits only, so it is parsed as a number before it is sent
-                // with the e-mail.
-                await Api.Api.Subscribers(long.Parse(PhoneNumber), Email).Request();
+                // with the e-mail; an empty phone is sent as 0.
+                await Api.Api.Subscribers(PhoneNumber == "" ? 0 : long.Parse(PhoneNumber), Email).Request();
                 // Hides the inputs after a successful request and starts a 3-second auto-close
                 // that Cancel can stop.
                 VisibilityInput = false;
@@ -126,9 +126,12 @@ namespace selbevia.hub.ViewModel.ModalVM
                     throw new Exception("Номер телефона должен быть в формате 79xxxxxxxxx");
                 }
             }
-            // The MailAddress constructor throws on a malformed address; the instance itself is
-            // discarded.
-            var _ = new MailAddress(Email);
+            // An empty e-mail is allowed. The MailAddress constructor throws on a malformed
+            // address; the instance itself is discarded.
+            if (Email != "")
+            {
+                var _ = new MailAddress(Email);
+            }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace selbevia.hub.ViewModel.ModalVM
     /// <summary>
     /// Starting the launcher update is a side effect of creating this panel.
     /// </summary>
-    public class UpdateLauncherModalVM : ModalPanel
+    public class UpdateLauncherModalVM : ModalPanelVM
     {
         public UpdateLauncherModalVM()
         {

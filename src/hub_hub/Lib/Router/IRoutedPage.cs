@@ -2,6 +2,7 @@ namespace selbevia.hub_hub.Lib.Router
 {
     /// <summary>
     /// ルードページのインターフェース
+    /// Load receives the page being left; unload receives the page being entered.
     /// </summary>
     public interface IRoutedPage
     {

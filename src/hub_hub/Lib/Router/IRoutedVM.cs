@@ -2,6 +2,7 @@ namespace selbevia.hub_hub.Lib.Router
 {
     /// <summary>
     /// ルーター用VM
+    /// View-model counterpart of IRoutedPage's router hooks, without isRouter.
     /// </summary>
     public interface IRoutedVM
     {

@@ -4,6 +4,7 @@ namespace selbevia.hub_hub.Lib.Router
 {
     /// <summary>
     /// ルーターインターフェース
+    /// CurrentModalPanel is an array, so several modal panels can be open at once.
     /// </summary>
     public interface IRouter
     {
