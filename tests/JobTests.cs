@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using selbevia.hub.Lib.Dto;
@@ -53,12 +54,26 @@ namespace selbevia.hub.Tests
             var installed = await new DownloaderVersion().InstalledVersion(new InstalledVersionDto { path = installPath }).VersionDto(older).Install();
             var observed = new List<string>();
 
+            // A download that fails leaves the installed files as they were.
+            portal.Stop();
+            try
+            {
+                Assert.Equal("Failed", (await Assert.ThrowsAsync<Exception>(() => new DownloaderVersion().InstalledVersion(installed).VersionDto(newer).Install())).Message);
+            }
+            finally
+            {
+                portal.Start();
+            }
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "level_1.bundle")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.CATALOG_PATCH, "catalog.json")));
+
             var updated = await ((DownloaderVersion)new DownloaderVersion().InstalledVersion(installed).VersionDto(newer).SetObserver(observed.Add)).Install();
 
             Assert.DoesNotContain(observed, text => text.StartsWith("Downloading engine.zip"));
             Assert.Contains(observed, text => text.StartsWith("Downloading catalog.json"));
             Assert.False(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "level_1.bundle")));
             Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "level_2.bundle")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "levels.bundle")));
             Assert.Contains("1.1.0", File.ReadAllText(Path.Combine(installPath, DownloaderVersion.CATALOG_PATCH, "catalog.json")));
             Assert.True(updated.Exist);
         }
@@ -67,6 +82,7 @@ namespace selbevia.hub.Tests
         public async Task PlayStartsTheInstalledGameOnlyWhenNoDownloadRuns()
         {
             await VersionManager.Instance.Initialize();
+            Assert.False(VersionManager.Instance.Play());
             bool? playedWhileDownloading = null;
             await Install((size, speed) => playedWhileDownloading = playedWhileDownloading ?? VersionManager.Instance.Play());
 
@@ -138,6 +154,17 @@ namespace selbevia.hub.Tests
 
             var recorded = File.ReadAllLines(Path.Combine(portal.Data, "subscribers.jsonl")).Last();
             Assert.Equal("{\"phoneNumber\": 79123456789, \"email\": \"player@example.com\"}", recorded);
+
+            // A subscription that does not reach the portal is not taken for a success.
+            portal.Stop();
+            try
+            {
+                await Assert.ThrowsAsync<HttpRequestException>(() => Api.Api.Subscribers(0, "player@example.com").Request());
+            }
+            finally
+            {
+                portal.Start();
+            }
         }
 
         [Fact]

@@ -63,7 +63,7 @@ class Handler(BaseHTTPRequestHandler):
 
     def route(self, head=False):
         url = urlsplit(self.path)
-        path = re.sub("/+", "/", url.path).strip("/")
+        path = url.path.strip("/")
         query = {k: v[0] for k, v in parse_qs(url.query).items()}
         if path.startswith("files/"):
             return self.file(path[len("files/"):], head)
@@ -108,9 +108,11 @@ class Handler(BaseHTTPRequestHandler):
         self.route(head=True)
 
     def do_POST(self):
-        path = re.sub("/+", "/", urlsplit(self.path).path).strip("/")
+        path = urlsplit(self.path).path.strip("/")
         if path != "api/rest/mailing/subscribers":
             return self.not_found("No such address: " + path)
+        if not self.headers.get("Content-Type", "").startswith("application/json"):
+            return self.send_json({"StatusCode": 415, "Message": "The body must be JSON"}, 415)
         body = json.loads(self.rfile.read(int(self.headers.get("Content-Length", 0))) or b"{}")
         with open(os.path.join(DATA, "subscribers.jsonl"), "a", encoding="utf-8") as f:
             f.write(json.dumps({"phoneNumber": body.get("phoneNumber"), "email": body.get("email")}) + "\n")

@@ -11,14 +11,12 @@ namespace selbevia.hub.updater
     public static class Program
     {
         /// <summary>
-        /// Arguments: --version, --versioninfo, --path, --currentdirectory and --exefile, each as
-        /// --name=value. LauncherUpdater joins them with spaces and no quotes, so a value runs up
-        /// to the next " --".
+        /// Arguments: --version, --versioninfo, --path, --currentdirectory and --exefile, each one
+        /// argument of the form --name=value.
         /// </summary>
         public static int Main(string[] args)
         {
-            var arguments = Regex.Matches(string.Join(" ", args), @"--(\w+)=(.*?)(?= --\w+=|$)")
-                .Cast<Match>()
+            var arguments = args.Select(a => Regex.Match(a, @"^--(\w+)=(.*)$"))
                 .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
 
             // The package is a zip of the launcher's files, laid over the current ones.

@@ -1,5 +1,6 @@
 using System.Configuration;
 using System.Data.SqlTypes;
+using System.Net.Http;
 using selbevia.hub.Api.Implementation;
 using selbevia.hub.Lib.Dto;
 
@@ -61,13 +62,13 @@ namespace selbevia.hub.Api
         }
 
         /// <summary>
-        /// Phone 0 and an empty email are sent as they are. This is a POST with a body, so the
-        /// cache key includes the body.
+        /// Phone 0 and an empty email are sent as they are. Sent without a cache, so a refused or
+        /// failed request throws.
         /// </summary>
-        public static IRequest<SubscribeDto, INullable> Subscribers(long phone = 0, string email = "")
+        public static IRequest<SubscribeDto, HttpResponseMessage> Subscribers(long phone = 0, string email = "")
         {
             var body = new SubscribeDto{ email = email, phoneNumber = phone };
-            return new ServerRequestJsonWithCache<SubscribeDto, INullable>(API_NEWS_URL +  "/mailing/subscribers")
+            return new ServerRequest<SubscribeDto>(API_NEWS_URL + "mailing/subscribers")
                 .Body(body)
                 .Method(System.Net.Http.HttpMethod.Post);
         }

@@ -85,6 +85,10 @@ namespace selbevia.hub.Model
                        $"totalSize: {currentDownloader.TotalFileSize}, " + "folder: " + currentDownloader.Folder);
                     var fileName = Path.GetFileName(currentDownloader.Url);
                     await currentDownloader.StartAsync();
+                    if (currentDownloader.Status != DownloadStatus.Completed)
+                    {
+                        throw new Exception($"{currentDownloader.Status}");
+                    }
 
                     currentDownloadedSize += currentDownloader.TotalFileSize;
                     await FileCompleted(fileName, currentDownloader.Folder);
@@ -152,7 +156,7 @@ namespace selbevia.hub.Model
         {
             await Task.Run(() =>
             {
-                var oldFileName = (Directory.GetFiles(path).FirstOrDefault(p => Path.GetFileName(p) != fileName && new Regex(GetBoundleName(fileName) + ".*").IsMatch(p)));
+                var oldFileName = (Directory.GetFiles(path).FirstOrDefault(p => Path.GetFileName(p) != fileName && GetBoundleName(Path.GetFileName(p)) == GetBoundleName(fileName)));
 
                 if (oldFileName != null && oldFileName != "")
                 {
@@ -200,7 +204,8 @@ namespace selbevia.hub.Model
 
         private string GetBoundleName(string fileName)
         {
-            return fileName.Substring(0, fileName.LastIndexOf('_'));
+            var index = fileName.LastIndexOf('_');
+            return index < 0 ? fileName : fileName.Substring(0, index);
         }
     }
 

@@ -60,7 +60,9 @@ namespace selbevia.hub.Model
             return new ProcessStartInfo
             {
                 FileName = "updater-2.0.exe",
-                Arguments = args.Aggregate((x, y) => x + " " + y),
+                // Each argument is quoted, so a path with a space stays whole; a trailing backslash
+                // is doubled so that it does not escape the closing quote.
+                Arguments = args.Select(p => "\"" + (p.EndsWith("\\") ? p + "\\" : p) + "\"").Aggregate((x, y) => x + " " + y),
                 UseShellExecute = true,
                 Verb = "runas",
             };

@@ -202,7 +202,7 @@ namespace selbevia.hub.Model
 
         public bool Play()
         {
-            if (CurrentVersion == null || Donwloading)
+            if (CurrentVersion?.nameExe == null || Donwloading)
                 return false;
             System.Diagnostics.Process.Start(Path.Combine(CurrentVersion.path, CurrentVersion.nameExe));
             return true;

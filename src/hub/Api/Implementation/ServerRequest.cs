@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Text;
 using System.Threading.Tasks;
 using System.Web;
 
@@ -13,13 +14,14 @@ namespace selbevia.hub.Api.Implementation
         {
         }
 
+        private static readonly HttpClient httpClient = new HttpClient();
+
         /// <summary>
-        /// The HttpClient created for each request is never disposed. The response comes back to
-        /// the caller, who is responsible for it.
+        /// All requests share one HttpClient. The response comes back to the caller, who is
+        /// responsible for it.
         /// </summary>
         public override async Task<HttpResponseMessage> Request()
         {
-            var httpClient = new HttpClient();
             var message = GetMessage();
 
             var response = await httpClient.SendAsync(message);
@@ -40,7 +42,7 @@ namespace selbevia.hub.Api.Implementation
 
             // A null body is sent as {}, so a POST always has JSON content.
             var json = JsonConvert.SerializeObject(body != null? body : new { });
-            message.Content = new StringContent(json);
+            message.Content = new StringContent(json, Encoding.UTF8, "application/json");
             message.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             return message;

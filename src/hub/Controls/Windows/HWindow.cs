@@ -53,10 +53,9 @@ namespace selbevia.hub.Controls.Windows
             this.HeaderBar = this.GetRequiredTemplateChild<Grid>("PART_HeaderBar");
             this.VersionText = this.GetRequiredTemplateChild<Run>("VersionText");
 
-            // The label is left empty when there is no current version or version name.
-            VersionManager.Instance.onInitialized += (vm) => {
-                VersionText.Text = vm.CurrentVersion?.version?.name ?? "";
-            };
+            // Subscribed once per window and released when it closes.
+            VersionManager.Instance.onInitialized -= OnVersionInitialized;
+            VersionManager.Instance.onInitialized += OnVersionInitialized;
 
             if (this.CloseButton != null)
                 this.CloseButton.Click += this.CloseButton_Click;
@@ -71,6 +70,18 @@ namespace selbevia.hub.Controls.Windows
                 this.HeaderBar.AddHandler(Grid.MouseLeftButtonDownEvent, new MouseButtonEventHandler(this.OnHeaderBarMouseLeftButtonDown));
 
             base.OnApplyTemplate();
+        }
+
+        // The label is left empty when there is no current version or version name.
+        private void OnVersionInitialized(VersionManager vm)
+        {
+            VersionText.Text = vm.CurrentVersion?.version?.name ?? "";
+        }
+
+        protected override void OnClosed(System.EventArgs e)
+        {
+            VersionManager.Instance.onInitialized -= OnVersionInitialized;
+            base.OnClosed(e);
         }
 
         private void CollapsedButton_Click(object sender, RoutedEventArgs e)

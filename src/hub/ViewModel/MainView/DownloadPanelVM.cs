@@ -162,12 +162,6 @@ namespace selbevia.hub.ViewModel.MainView
             }
             catch (Exception ex)
             {
-                // Exceptions with this HResult end initialization with no warning and no handlers
-                // subscribed.
-                if(ex.HResult == (-2146233088))
-                {
-                    return;
-                }
                 //Если контент загружался ранее то сообщаем, что можно запустить установленную версию
                 if (VersionManager.Instance.CurrentVersion.Exist)
                 {
@@ -180,8 +174,7 @@ namespace selbevia.hub.ViewModel.MainView
             }
             finally
             {
-                // Runs even on the early return, so the status flags always reflect the installed
-                // version.
+                // Runs after a failure too, so the status flags always reflect the installed version.
                 Downloaded = VersionManager.Instance.CurrentVersion.Exist;
                 // Names are compared as strings, so an update is flagged when the current name
                 // sorts before the latest.

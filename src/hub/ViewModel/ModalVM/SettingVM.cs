@@ -88,7 +88,7 @@ namespace selbevia.hub.ViewModel.ModalVM
 
         private void OpenExplorer()
         {
-            FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog
+            using FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog
             {
                 SelectedPath = InstallPath
             };
