@@ -38,8 +38,8 @@ namespace selbevia.hub.Tests
 
             Assert.True(File.Exists(Path.Combine(installPath, "SyvaRex.exe")));
             Assert.False(File.Exists(Path.Combine(installPath, "engine.zip")));
-            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "level_2.bundle")));
-            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.CATALOG_PATCH, "catalog.json")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BUNDLE_PATH, "level_2.bundle")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.CATALOG_PATH, "catalog.json")));
             Assert.Equal("1.1.0", JsonConvert.DeserializeObject<InstalledVersionDto>(File.ReadAllText(versionFile)).version.name);
             Assert.Equal(totalSize, received.Last());
             Assert.Contains(observed, text => text.StartsWith("Completed catalog.json"));
@@ -64,17 +64,17 @@ namespace selbevia.hub.Tests
             {
                 portal.Start();
             }
-            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "level_1.bundle")));
-            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.CATALOG_PATCH, "catalog.json")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BUNDLE_PATH, "level_1.bundle")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.CATALOG_PATH, "catalog.json")));
 
             var updated = await ((DownloaderVersion)new DownloaderVersion().InstalledVersion(installed).VersionDto(newer).SetObserver(observed.Add)).Install();
 
             Assert.DoesNotContain(observed, text => text.StartsWith("Downloading engine.zip"));
             Assert.Contains(observed, text => text.StartsWith("Downloading catalog.json"));
-            Assert.False(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "level_1.bundle")));
-            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "level_2.bundle")));
-            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BOUNDLE_PATCH, "levels.bundle")));
-            Assert.Contains("1.1.0", File.ReadAllText(Path.Combine(installPath, DownloaderVersion.CATALOG_PATCH, "catalog.json")));
+            Assert.False(File.Exists(Path.Combine(installPath, DownloaderVersion.BUNDLE_PATH, "level_1.bundle")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BUNDLE_PATH, "level_2.bundle")));
+            Assert.True(File.Exists(Path.Combine(installPath, DownloaderVersion.BUNDLE_PATH, "levels.bundle")));
+            Assert.Contains("1.1.0", File.ReadAllText(Path.Combine(installPath, DownloaderVersion.CATALOG_PATH, "catalog.json")));
             Assert.True(updated.Exist);
         }
 

@@ -8,7 +8,7 @@ namespace selbevia.hub.Api
     public interface IResponse<Res>
     {
         HttpStatusCode Status { get; }
-        bool IsSucessStatus { get; }
+        bool IsSuccessStatus { get; }
 
         Res Data { get; }
 

@@ -9,7 +9,7 @@ namespace selbevia.hub.Model
     public abstract class ADownloader<T> : IDownloader
     {
         protected IDownload? currentDownloader = null;
-        protected Action<long, long>? progrss;
+        protected Action<long, long>? progress;
         protected Action<long>? setterSize;
         protected Action<string>? observer;
         protected Action<DownloadStatus>? onCompleted;
@@ -22,7 +22,7 @@ namespace selbevia.hub.Model
 
         public IDownloader OnProgress(Action<long, long> progress)
         {
-            progrss = progress;
+            this.progress = progress;
             return this;
         }
 
@@ -81,7 +81,7 @@ namespace selbevia.hub.Model
         }
         private void DownloadProgressChanged(object? sender, DownloadProgressChangedEventArgs e)
         {
-            progrss?.Invoke(currentDownloadedSize + e.ReceivedBytesSize, (long)e.AverageBytesPerSecondSpeed);
+            progress?.Invoke(currentDownloadedSize + e.ReceivedBytesSize, (long)e.AverageBytesPerSecondSpeed);
         }
 
         public async Task StartAsync()

@@ -12,14 +12,14 @@ namespace selbevia.hub.Model
 {
     public class DownloaderVersion : ADownloader<InstalledVersionDto>
     {
-        public const string BOUNDLE_PATCH = "SyvaRex_Data/StreamingAssets/aa/StandaloneWindows64/";
-        public const string CATALOG_PATCH = "SyvaRex_Data/StreamingAssets/aa/";
+        public const string BUNDLE_PATH = "SyvaRex_Data/StreamingAssets/aa/StandaloneWindows64/";
+        public const string CATALOG_PATH = "SyvaRex_Data/StreamingAssets/aa/";
 
         protected VersionDto? version;
         protected InstalledVersionDto? installedVersion;
 
         private Regex engineRegex = new Regex("engine.*");
-        private Regex boundleRegex = new Regex(".*\\.bundle");
+        private Regex bundleRegex = new Regex(".*\\.bundle");
         private Regex catalogRegex = new Regex("catalog.json");
 
         public DownloaderVersion VersionDto(VersionDto dto)
@@ -104,9 +104,9 @@ namespace selbevia.hub.Model
             {
                 await EngineFileCompleted(fileName, path);
             }
-            else if (boundleRegex.IsMatch(fileName))
+            else if (bundleRegex.IsMatch(fileName))
             {
-                await BoundleFileCompleted(fileName, path);
+                await BundleFileCompleted(fileName, path);
             }
             else if (catalogRegex.IsMatch(fileName))
             {
@@ -152,11 +152,11 @@ namespace selbevia.hub.Model
         }
 
 
-        private async Task BoundleFileCompleted(string fileName, string path)
+        private async Task BundleFileCompleted(string fileName, string path)
         {
             await Task.Run(() =>
             {
-                var oldFileName = (Directory.GetFiles(path).FirstOrDefault(p => Path.GetFileName(p) != fileName && GetBoundleName(Path.GetFileName(p)) == GetBoundleName(fileName)));
+                var oldFileName = (Directory.GetFiles(path).FirstOrDefault(p => Path.GetFileName(p) != fileName && GetBundleName(Path.GetFileName(p)) == GetBundleName(fileName)));
 
                 if (oldFileName != null && oldFileName != "")
                 {
@@ -171,12 +171,12 @@ namespace selbevia.hub.Model
         {
             await Task.Run(() =>
             {
-                if (File.Exists(Path.Combine(path, CATALOG_PATCH, fileName)))
+                if (File.Exists(Path.Combine(path, CATALOG_PATH, fileName)))
                 {
-                    File.Delete(Path.Combine(path, CATALOG_PATCH, fileName));
+                    File.Delete(Path.Combine(path, CATALOG_PATH, fileName));
                 }
 
-                File.Move(Path.Combine(path, fileName), Path.Combine(path, CATALOG_PATCH, fileName));
+                File.Move(Path.Combine(path, fileName), Path.Combine(path, CATALOG_PATH, fileName));
 
             });
         }
@@ -187,9 +187,9 @@ namespace selbevia.hub.Model
             {
                 return path;
             }
-            else if (boundleRegex.IsMatch(url))
+            else if (bundleRegex.IsMatch(url))
             {
-                return Path.Combine(path, BOUNDLE_PATCH);
+                return Path.Combine(path, BUNDLE_PATH);
             }
             else if (catalogRegex.IsMatch(url))
             {
@@ -202,7 +202,7 @@ namespace selbevia.hub.Model
             return bytes / 1024L / 1024L;
         }
 
-        private string GetBoundleName(string fileName)
+        private string GetBundleName(string fileName)
         {
             var index = fileName.LastIndexOf('_');
             return index < 0 ? fileName : fileName.Substring(0, index);

@@ -32,7 +32,7 @@ namespace selbevia.hub.Model
         public event Action<Exception> onError;
         private bool initialized;
 
-        public bool Donwloading => currentDownloader != null;
+        public bool Downloading => currentDownloader != null;
         public bool Paused => currentDownloader?.DownloadStatus == DownloadStatus.Paused;
 
         private DownloaderVersion currentDownloader;
@@ -146,7 +146,7 @@ namespace selbevia.hub.Model
             try
             {
 
-                // Donwloading stays true while this field is set, which makes Play refuse to start
+                // Downloading stays true while this field is set, which makes Play refuse to start
                 // the program.
                 currentDownloader = (DownloaderVersion)new DownloaderVersion()
                                         .InstalledVersion(CurrentVersion)
@@ -186,7 +186,7 @@ namespace selbevia.hub.Model
 
         public void PauseDownload()
         {
-            if (Donwloading && currentDownloader != null)
+            if (Downloading && currentDownloader != null)
             {
                 currentDownloader.Pause();
             }
@@ -194,7 +194,7 @@ namespace selbevia.hub.Model
 
         public void ResumeDownload()
         {
-            if (Donwloading && currentDownloader != null)
+            if (Downloading && currentDownloader != null)
             {
                 currentDownloader.Resume();
             }
@@ -202,7 +202,7 @@ namespace selbevia.hub.Model
 
         public bool Play()
         {
-            if (CurrentVersion?.nameExe == null || Donwloading)
+            if (CurrentVersion?.nameExe == null || Downloading)
                 return false;
             System.Diagnostics.Process.Start(Path.Combine(CurrentVersion.path, CurrentVersion.nameExe));
             return true;

@@ -12,7 +12,7 @@ namespace selbevia.hub.Api.Implementation
         /// <summary>
         /// Only 200 counts as success. Other 2xx codes, such as 201 or 204, report false.
         /// </summary>
-        public bool IsSucessStatus => status == HttpStatusCode.OK;
+        public bool IsSuccessStatus => status == HttpStatusCode.OK;
         public Res Data => data;
         public IApiError Error => error;
 

@@ -48,9 +48,9 @@ namespace selbevia.hub.Api.Implementation
             return message;
         }
 
-        private async Task ChooseException(HttpResponseMessage req)
+        private async Task ChooseException(HttpResponseMessage response)
         {
-            var json = await req.Content.ReadAsStringAsync();
+            var json = await response.Content.ReadAsStringAsync();
             var err = JsonConvert.DeserializeObject<ApiError>(json);
             // The server's error JSON is expected to map onto ApiError. If it parses to null, a
             // generic exception is thrown instead.

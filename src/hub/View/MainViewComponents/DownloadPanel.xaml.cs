@@ -32,12 +32,12 @@ namespace selbevia.hub.View.MainViewComponents
 
             // Two triggers on the same property give each element its own hide and show pair.
             Trigger mouseOverTrigger = new Trigger { Property = UIElement.IsMouseOverProperty, Value = true };
-            mouseOverTrigger.EnterActions.Add(GetStoyboard(hideSpeed));
-            mouseOverTrigger.ExitActions.Add(GetStoyboard(showSpeed));
+            mouseOverTrigger.EnterActions.Add(GetStoryboard(hideSpeed));
+            mouseOverTrigger.ExitActions.Add(GetStoryboard(showSpeed));
 
             Trigger mouseOutTrigger = new Trigger { Property = UIElement.IsMouseOverProperty, Value = false };
-            mouseOutTrigger.EnterActions.Add(GetStoyboard(hideSize));
-            mouseOutTrigger.ExitActions.Add(GetStoyboard(showSize));
+            mouseOutTrigger.EnterActions.Add(GetStoryboard(hideSize));
+            mouseOutTrigger.ExitActions.Add(GetStoryboard(showSize));
 
             // The triggers live in a style set on Information, so they react to the mouse over the
             // whole grid.
@@ -47,7 +47,7 @@ namespace selbevia.hub.View.MainViewComponents
             Information.Style = style;
         }
 
-        private TriggerAction GetStoyboard(params Timeline[] timeline)
+        private TriggerAction GetStoryboard(params Timeline[] timeline)
         {
             return new BeginStoryboard
             {

@@ -26,7 +26,7 @@ namespace selbevia.hub.ViewModel.MainView
         /// </summary>
         public bool PausedDownload => VersionManager.Instance.Paused; //На паузе
         public double Progress { get => Getter(0.0); set => Setter(value); }
-        public double ProgressPrecent { get => Getter(0.0); set => Setter(value); }
+        public double ProgressPercent { get => Getter(0.0); set => Setter(value); }
         public UnitInformation TotalSize { get => Getter<UnitInformation>(); set => Setter(value); }
         public UnitInformation UnitPerSeconds { get => Getter<UnitInformation>(); set => Setter(value); }
         public string Observer { get => Getter(""); set => Setter(value); }
@@ -208,7 +208,7 @@ namespace selbevia.hub.ViewModel.MainView
                 (size, speed) => {
                     // For example, 50 MB received of a 200 MB total gives 25 percent. TotalSize is
                     // set by the total-size callback.
-                    ProgressPrecent = ((double)size / (double)TotalSize.Byte) * 100.0;
+                    ProgressPercent = ((double)size / (double)TotalSize.Byte) * 100.0;
                     // The received bytes are shown in the unit picked for the total, rounded to
                     // two decimals.
                     Progress = Math.Round(UnitInformation.Convert(UnitInformation.Unit.Byte,TotalSize.GetMinUnit(0.5), size), 2);
