@@ -34,8 +34,7 @@ namespace selbevia.hub
             Router router = new Router(MainFrame, ModalGrid);
             router.Push(new MainView());
             await Task.Delay(10);
-            var can = await LauncherUpdater.CheckUpdate();
-            if (can)
+            if (await LauncherUpdater.CheckUpdate())
             {
                 // The update modal is added only when CheckUpdate returns true, on top of the main
                 // page already pushed.

@@ -61,12 +61,12 @@ namespace selbevia.hub.Lib
 
         public override string ToString()
         {
-            return $"{GetMinUnitValue().Item1} {GetMinUnit().ToString()}";
+            return $"{GetMinUnitValue().Item1} {GetMinUnit()}";
         }
 
         public string ToStringRound(int digits=2)
         {
-            return $"{Math.Round(GetMinUnitValue().Item1,digits)} {GetMinUnit().ToString()}";
+            return $"{Math.Round(GetMinUnitValue().Item1,digits)} {GetMinUnit()}";
         }
     }
 }

@@ -199,7 +199,7 @@ namespace selbevia.hub.Model
         }
         private float ByteToMb(long bytes)
         {
-            return bytes / 1024L / 1024L;
+            return bytes / UnitInformation.STEP / UnitInformation.STEP;
         }
 
         private string GetBundleName(string fileName)

@@ -118,7 +118,7 @@ namespace selbevia.hub.Model
                 {
                     var content = stream.ReadToEnd();
                     if (content != null)
-                        return content.ToString();
+                        return content;
                 }
             }
             finally

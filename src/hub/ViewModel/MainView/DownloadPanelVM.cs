@@ -208,7 +208,7 @@ namespace selbevia.hub.ViewModel.MainView
                 (size, speed) => {
                     // For example, 50 MB received of a 200 MB total gives 25 percent. TotalSize is
                     // set by the total-size callback.
-                    ProgressPercent = ((double)size / (double)TotalSize.Byte) * 100.0;
+                    ProgressPercent = ((double)size / TotalSize.Byte) * 100.0;
                     // The received bytes are shown in the unit picked for the total, rounded to
                     // two decimals.
                     Progress = Math.Round(UnitInformation.Convert(UnitInformation.Unit.Byte,TotalSize.GetMinUnit(0.5), size), 2);

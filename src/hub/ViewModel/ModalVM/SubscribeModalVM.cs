@@ -22,7 +22,7 @@ namespace selbevia.hub.ViewModel.ModalVM
                 // Only the first run of digits is kept, so "+7 912 345" becomes "7" and any text
                 // without digits becomes an empty string.
                 var res = regexPhoneNumber.Match(value).Value;
-                Setter(res.ToString(), (p) => OnPropertyChanged("EnabledButton"));
+                Setter(res, (p) => OnPropertyChanged("EnabledButton"));
             } 
         }
         public string Email { get => Getter(""); 

@@ -27,7 +27,7 @@ namespace selbevia.hub_hub.Lib.Converters
                 {
                     // The value is rounded to two decimals and followed by the enum name. For
                     // example, 1.2345 becomes "1.23 " plus the unit name.
-                    return $"{ Math.Round(info.GetValue(unit), 2)} {unit.ToString()}";
+                    return $"{ Math.Round(info.GetValue(unit), 2)} {unit}";
                 }
                 else
                 {
